@@ -1,8 +1,9 @@
 /*
  * Writes log text into one of four files chosen by category, with the paths fixed when each
  * instance is built from Properties settings. Every public DebugLog, SqlLog, TraceLog, ErrorLog
- * and SystemLog call funnels into Log. Log picks the file, rotates it through numbered backups
- * once it has grown past the size limit, and appends one entry. Failures go to a message box and
+ * and SystemLog call funnels into Log. Log writes nothing for a category whose LOG_NEED_* switch
+ * is off; otherwise it picks the file, rotates it through numbered backups once it has grown past
+ * the size limit, and appends one entry. Failures go to a message box and
  * standard error instead of being thrown. SystemLog needs Messages.Load to have run, because it
  * builds its text from message codes.
  */
@@ -159,6 +160,8 @@ namespace iutility
         /// <param name="obj">出力するオブジェクト</param> 
         void Log(LogCat iLogCat, Object obj)
         {
+            // A category whose LOG_NEED_* switch is off is dropped before any file is touched.
+            if (!IsOutPutCat(iLogCat)) return;
             try
             {
                 StreamWriter out1 = null;
