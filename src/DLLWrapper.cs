@@ -17,7 +17,6 @@ using Bricscad.ApplicationServices;
 using Teigha.DatabaseServices;
 using System.Runtime.InteropServices;
 using System.IO;
-using Teigha.Geometry;
 using System.Reflection;
 using Microsoft.Win32;
 using System.Xml;
@@ -509,14 +508,17 @@ namespace iutility
 
         public static void ads_SetTextStyle2017(string v, StringBuilder sb)
         {
+            ZWSetTextStyle(v, sb);
         }
 
         public static void acedSetVar2017(string v1, double v2)
         {
+            ZWSetVar(v1, v2);
         }
 
         public static void acedGetVar2017(string v, StringBuilder sb)
         {
+            ZWGetVar(v, sb);
         }
 
         /// <summary>
