@@ -538,9 +538,9 @@ namespace iutility
                 StringBuilder sb = new StringBuilder();
                 foreach (XmlNode node in nodelist)
                 {
-                    // Only entries that carry an Id different from the given one are copied into
-                    // the rebuilt markup.
-                    if (node.Attributes["Id"] != null && node.Attributes["Id"].Value.ToLower() != Id.ToLower())
+                    // Every entry but the one with the given Id is copied into the rebuilt markup,
+                    // so built-in entries without an Id stay.
+                    if (node.Attributes["Id"] == null || node.Attributes["Id"].Value.ToLower() != Id.ToLower())
                     {
                         sb.AppendLine(node.OuterXml);
                     }
@@ -817,6 +817,16 @@ namespace iutility
                 string defaultString = "<configuration><TextHeights><TextHeight DisplayText=\"Texthöjd 1,8 mm\">1.8</TextHeight><TextHeight DisplayText=\"Texthöjd 2,5 mm\">2.5</TextHeight><TextHeight DisplayText=\"Texthöjd 3,0 mm\">3</TextHeight><TextHeight DisplayText=\"Texthöjd 3,5 mm\">3.5</TextHeight><TextHeight DisplayText=\"Texthöjd 5,0 mm\">5</TextHeight><TextHeight DisplayText=\"Texthöjd 7,0 mm\">7</TextHeight><TextHeight DisplayText=\"Texthöjd 10,0 mm\">10</TextHeight></TextHeights></configuration>";
                 doc.LoadXml(defaultString);
                 XmlNodeList nodelist = doc.GetElementsByTagName("TextHeight");
+                // The built-in heights carry no isCustom attribute, so none of them is custom.
+                foreach (XmlNode node in nodelist)
+                {
+                    string attrvalue = node.Attributes["DisplayText"].Value.ToString();
+                    returnMap[attrvalue] = node.InnerXml;
+                    HeightItem newitem = new HeightItem();
+                    newitem.DisplayMember = attrvalue;
+                    newitem.ValueMember = returnMap.GetStrParam(attrvalue);
+                    currentHeightList.Add(newitem);
+                }
             }
             return returnMap;
         }
