@@ -16,7 +16,6 @@ namespace Teigha.DatabaseServices
     {
         ForRead = 0,
         ForWrite = 1,
-        ForNotify = 2,
     }
 
     public struct ObjectId

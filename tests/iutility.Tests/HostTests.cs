@@ -22,6 +22,7 @@ public class HostTests
             DBDictionary nod = (DBDictionary)tr.GetObject(db.NamedObjectsDictionaryId, OpenMode.ForRead);
             DBDictionary sub = (DBDictionary)tr.GetObject(nod.GetAt(dictName), OpenMode.ForRead);
             Xrecord xrec = (Xrecord)tr.GetObject(sub.GetAt(xrecName), OpenMode.ForRead);
+            Assert.All(xrec.Data.AsArray(), v => Assert.Equal(1, v.TypeCode));
             return xrec.Data.AsArray().Select(v => v.Value).ToArray();
         }
     }
