@@ -2,7 +2,8 @@
  * Holds process-wide values in static fields that any form can read or replace at any time, with
  * no locking or checks, so the last writer wins and readers see null or zero until something
  * assigns a value. ConvertToDoubleQ turns entered text into a double and returns 0 instead of
- * throwing for blank, placeholder, comma-containing or unparseable input.
+ * throwing for blank, placeholder, unparseable input, or a comma where it is not the decimal
+ * separator.
  */
 using System;
 using System.Collections.Generic;
@@ -33,9 +34,9 @@ namespace iutility
             // Null, empty, a lone "?" and the literal "redigera / tabort" in any letter case all
             // give 0 without a parse attempt.
             if (String.IsNullOrEmpty(value) || value == "?" || value.ToLower() == "redigera / tabort") { return returndouble; }
-            // Any comma, whether decimal or grouping, returns 0: "1,5" splits into two parts and
-            // yields 0.
-            if (value.Split(',').Length > 1) { return returndouble; }
+            // Unless the current culture's currency decimal separator is a comma, any comma returns
+            // 0: "1,5" splits into two parts and yields 0.
+            if (value.Split(',').Length > 1 && System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator != ",") { return returndouble; }
             // Dots become the current culture's currency decimal separator before parsing, so
             // "12.5" reads as 12.5 both where that separator is "." and where it is "," (the text
             // becomes "12,5").

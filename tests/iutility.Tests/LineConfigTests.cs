@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using iutility;
@@ -79,5 +80,17 @@ public class LineConfigTests
         Assert.Equal(0, GblVal.ConvertToDoubleQ(""));
         Assert.Equal(0, GblVal.ConvertToDoubleQ("?"));
         Assert.Equal(0, GblVal.ConvertToDoubleQ("1,5"));
+
+        // Where the comma is the decimal separator, "1,5" is one and a half.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
+        try
+        {
+            Assert.Equal(1.5, GblVal.ConvertToDoubleQ("1,5"));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
