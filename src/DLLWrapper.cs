@@ -233,11 +233,12 @@ namespace iutility
 
         /// <summary>
         /// Uses the same version choice as zwcad_setenv. The native call fills the builder, and an
-        /// empty string comes back when nothing was written into it.
+        /// empty string comes back when nothing was written into it. The export takes no length,
+        /// so the builder is made large enough for the value.
         /// </summary>
         public static string zwcad_getenv(string variable)
         {
-            StringBuilder sb = new StringBuilder();
+            StringBuilder sb = new StringBuilder(1024);
             if (GetRegisterkey().ToLower().Contains("v17"))
             {
                 bcadGetEnvV17(variable, sb);
@@ -305,6 +306,10 @@ namespace iutility
             catch
             {
                 return null; ;
+            }
+            finally
+            {
+                rk.Close();
             }
         }
 
@@ -774,10 +779,10 @@ namespace iutility
             doc.Load(GblVal.AppPath + "\\IxdeRoBRANDLine.config");
             XmlNodeList nodelist = doc.GetElementsByTagName("TextHeights");
             XmlNode node = nodelist[0];
-            // The new entry is marked isCustom="true". displaytext goes into the attribute markup
-            // as is, and its text later serves as the key in GetTexHeightList and the Remove and
-            // Update methods.
-            node.InnerXml = node.InnerXml + "<TextHeight isCustom=\"true\" DisplayText=\"" + displaytext + "\">" + value + "</TextHeight>";
+            // The new entry is marked isCustom="true". displaytext is escaped into the attribute
+            // markup, and its text later serves as the key in GetTexHeightList and the Remove and
+            // Update methods. value goes into the markup as is.
+            node.InnerXml = node.InnerXml + "<TextHeight isCustom=\"true\" DisplayText=\"" + System.Security.SecurityElement.Escape(displaytext) + "\">" + value + "</TextHeight>";
             doc.Save(GblVal.AppPath + "\\IxdeRoBRANDLine.config");
         }
 

@@ -10,8 +10,6 @@
 
 #define RTNORM 5100
 #define RTERROR -5001
-/* The caller's buffer is a default StringBuilder, which holds 16 characters. */
-#define GET_BUFFER_CHARS 16
 
 typedef uint16_t wchar16;
 
@@ -93,9 +91,8 @@ int acedGetEnv(const wchar16 *sym, wchar16 *var)
     e = find(sym);
     if (!e)
         return RTERROR;
+    /* The export takes no length: the caller's buffer must hold the whole value. */
     n = wlen(e->value);
-    if (n > GET_BUFFER_CHARS - 1)
-        n = GET_BUFFER_CHARS - 1;
     memcpy(var, e->value, n * sizeof(wchar16));
     var[n] = 0;
     return RTNORM;

@@ -13,6 +13,8 @@ public class EnvironmentTests
         DLLWrapper.SetEnvironment("PlotStyle", "mono.ctb");
         Assert.Equal("mono.ctb", DLLWrapper.GetEnvironment("PlotStyle"));
         Assert.Equal("", DLLWrapper.GetEnvironment("NeverSet"));
+        DLLWrapper.SetEnvironment("LastFolder", "C:\\Users\\anna\\Documents\\Drawings\\2026");
+        Assert.Equal("C:\\Users\\anna\\Documents\\Drawings\\2026", DLLWrapper.GetEnvironment("LastFolder"));
 
         // Each version is a library of its own, so a value set through V20 is not seen by V18.
         GblVal.AppPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
