@@ -142,9 +142,9 @@ namespace iutility
             {
                 sMsg = GetMessage(ex.MsgCd, ex.MsgReplace);
             }
-            // "hh" is the 12-hour clock; the stack trace follows on its own lines, and the whole
+            // "HH" is the 24-hour clock; the stack trace follows on its own lines, and the whole
             // block goes to the error file.
-            String sLog = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss") + " >> " + sMsg + System.Environment.NewLine + ex.StackTrace + System.Environment.NewLine;
+            String sLog = DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + " >> " + sMsg + System.Environment.NewLine + ex.StackTrace + System.Environment.NewLine;
             ErrorLog(sLog);
         }
 
