@@ -185,8 +185,7 @@ namespace iutility
         /// </summary>
         public static void ZWGetVar(string p, StringBuilder sb)
         {
-            var returnvalue = Application.GetSystemVariable(p);
-            sb.Append(returnvalue.ToString());
+            sb.Append(Application.GetSystemVariable(p).ToString());
         }
 
         public static void ZWSetVar(string p, double p_2)
@@ -278,8 +277,7 @@ namespace iutility
                 {
                     try
                     {
-                        string registryname = readline.Trim().Split(new char[] { '$' })[2];
-                        return registryname;
+                        return readline.Trim().Split(new char[] { '$' })[2];
                     }
                     catch (Exception ex)
                     {
@@ -305,7 +303,7 @@ namespace iutility
             }
             catch
             {
-                return null; ;
+                return null;
             }
             finally
             {
@@ -650,10 +648,10 @@ namespace iutility
                     PlineWItem newitem = new PlineWItem();
                     newitem.DisplayMember = node.InnerXml;
                     newitem.ValueMember = node.InnerXml;
-                    newitem.IsCustom = node.Attributes["isCustom"].Value.ToString().ToLower() == "true" ? true : false;
+                    newitem.IsCustom = node.Attributes["isCustom"].Value.ToLower() == "true";
                     if (node.Attributes["Id"] != null)
                     {
-                        newitem.Id = node.Attributes["Id"].Value.ToString().ToLower();
+                        newitem.Id = node.Attributes["Id"].Value.ToLower();
                     }
                     currentPlineWList.Add(newitem);
                 }
@@ -671,10 +669,10 @@ namespace iutility
                     PlineWItem newitem = new PlineWItem();
                     newitem.DisplayMember = node.InnerXml;
                     newitem.ValueMember = node.InnerXml;
-                    newitem.IsCustom = node.Attributes["isCustom"].Value.ToString().ToLower() == "true" ? true : false;
+                    newitem.IsCustom = node.Attributes["isCustom"].Value.ToLower() == "true";
                     if (node.Attributes["Id"] != null)
                     {
-                        newitem.Id = node.Attributes["Id"].Value.ToString().ToLower();
+                        newitem.Id = node.Attributes["Id"].Value.ToLower();
                     }
                     currentPlineWList.Add(newitem);
                 }
@@ -699,7 +697,7 @@ namespace iutility
                 StringBuilder sb = new StringBuilder();
                 foreach (XmlNode node in nodelist)
                 {
-                    string attrvalue = node.Attributes["DisplayText"].Value.ToString();
+                    string attrvalue = node.Attributes["DisplayText"].Value;
                     if (displaytext.ToLower() != attrvalue.ToLower())
                     {
                         sb.AppendLine(node.OuterXml);
@@ -736,7 +734,7 @@ namespace iutility
                 StringBuilder sb = new StringBuilder();
                 foreach (XmlNode node in nodelist)
                 {
-                    string attrvalue = node.Attributes["DisplayText"].Value.ToString();
+                    string attrvalue = node.Attributes["DisplayText"].Value;
                     if (displaytext.ToLower() == attrvalue.ToLower())
                     {
                         node.InnerXml = value;
@@ -805,14 +803,14 @@ namespace iutility
                 XmlNodeList nodelist = doc.GetElementsByTagName("TextHeight");
                 foreach (XmlNode node in nodelist)
                 {
-                    string attrvalue = node.Attributes["DisplayText"].Value.ToString();
+                    string attrvalue = node.Attributes["DisplayText"].Value;
                     returnMap[attrvalue] = node.InnerXml;
                     HeightItem newitem = new HeightItem();
                     newitem.DisplayMember = attrvalue;
                     // The value is read back through the map, so it is the node text that was just
                     // stored under that display text.
                     newitem.ValueMember = returnMap.GetStrParam(attrvalue);
-                    newitem.IsCustom = node.Attributes["isCustom"].Value.ToString().ToLower() == "true" ? true : false;
+                    newitem.IsCustom = node.Attributes["isCustom"].Value.ToLower() == "true";
                     currentHeightList.Add(newitem);
                 }
             }
@@ -825,7 +823,7 @@ namespace iutility
                 // The built-in heights carry no isCustom attribute, so none of them is custom.
                 foreach (XmlNode node in nodelist)
                 {
-                    string attrvalue = node.Attributes["DisplayText"].Value.ToString();
+                    string attrvalue = node.Attributes["DisplayText"].Value;
                     returnMap[attrvalue] = node.InnerXml;
                     HeightItem newitem = new HeightItem();
                     newitem.DisplayMember = attrvalue;

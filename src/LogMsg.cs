@@ -20,8 +20,6 @@ namespace iutility
             try
             {
                 string wFolder = Path.Combine(Application.StartupPath, "Log");
-                string wFileName = DateTime.Now.ToString("yyyyMMdd") + ".txt";
-                string wLogFile = Path.Combine(wFolder, wFileName);
                 if (!Directory.Exists(wFolder))
                 {
                     Directory.CreateDirectory(wFolder);
