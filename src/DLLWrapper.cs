@@ -77,24 +77,24 @@ namespace iutility
         public static int RGBtoACI(string rgb)
         {
             string[] parts = rgb.Split(new char[] { ',' });
-            byte a = Convert.ToByte(parts[0]);
-            byte b = Convert.ToByte(parts[1]);
-            byte c = Convert.ToByte(parts[2]);
-            return Teigha.Colors.EntityColor.LookUpAci(a, b, c);
+            byte r = Convert.ToByte(parts[0]);
+            byte g = Convert.ToByte(parts[1]);
+            byte b = Convert.ToByte(parts[2]);
+            return Teigha.Colors.EntityColor.LookUpAci(r, g, b);
         }
 
         /// <summary>
         /// Thin public names over zwcad_getenv and zwcad_setenv, so callers never choose the Brx
         /// version themselves.
         /// </summary>
-        public static string GetEnvironment(string v)
+        public static string GetEnvironment(string variable)
         {
-            return zwcad_getenv(v);
+            return zwcad_getenv(variable);
         }
 
-        public static void SetEnvironment(string v1, string v2)
+        public static void SetEnvironment(string variable, string value)
         {
-            zwcad_setenv(v1, v2);
+            zwcad_setenv(variable, value);
         }
 
         /// <summary>
@@ -172,25 +172,25 @@ namespace iutility
         }
 
         /// <summary>
-        /// Despite the name, this sets any system variable p to the builder's text.
+        /// Despite the name, this sets any system variable to the builder's text.
         /// </summary>
-        public static void ZWSetTextStyle(string p, StringBuilder sb)
+        public static void ZWSetTextStyle(string name, StringBuilder sb)
         {
-            Application.SetSystemVariable(p, sb.ToString());
+            Application.SetSystemVariable(name, sb.ToString());
         }
 
         /// <summary>
         /// Appends to the caller's builder without clearing it, so a reused builder collects
         /// several values one after another.
         /// </summary>
-        public static void ZWGetVar(string p, StringBuilder sb)
+        public static void ZWGetVar(string name, StringBuilder sb)
         {
-            sb.Append(Application.GetSystemVariable(p).ToString());
+            sb.Append(Application.GetSystemVariable(name).ToString());
         }
 
-        public static void ZWSetVar(string p, double p_2)
+        public static void ZWSetVar(string name, double value)
         {
-            Application.SetSystemVariable(p, p_2);
+            Application.SetSystemVariable(name, value);
         }
 
         public static void InvokezwPostCommand(string cmd)
@@ -348,10 +348,10 @@ namespace iutility
                 // Open the text style table for read
                 SymbolTable textstyleTable;
                 textstyleTable = (SymbolTable)tr.GetObject(db.TextStyleTableId, OpenMode.ForRead, false);
-                foreach (ObjectId linetypeId in textstyleTable)
+                foreach (ObjectId textstyleId in textstyleTable)
                 {
                     TextStyleTableRecord textstyleTableRecord;
-                    textstyleTableRecord = (TextStyleTableRecord)tr.GetObject(linetypeId,
+                    textstyleTableRecord = (TextStyleTableRecord)tr.GetObject(textstyleId,
                                                             OpenMode.ForRead, false);
                     if (textstyleTableRecord.Name != null && textstyleTableRecord.Name != string.Empty)
                     {
@@ -509,19 +509,19 @@ namespace iutility
             }
         }
 
-        public static void ads_SetTextStyle2017(string v, StringBuilder sb)
+        public static void ads_SetTextStyle2017(string name, StringBuilder sb)
         {
-            ZWSetTextStyle(v, sb);
+            ZWSetTextStyle(name, sb);
         }
 
-        public static void acedSetVar2017(string v1, double v2)
+        public static void acedSetVar2017(string name, double value)
         {
-            ZWSetVar(v1, v2);
+            ZWSetVar(name, value);
         }
 
-        public static void acedGetVar2017(string v, StringBuilder sb)
+        public static void acedGetVar2017(string name, StringBuilder sb)
         {
-            ZWGetVar(v, sb);
+            ZWGetVar(name, sb);
         }
 
         /// <summary>
