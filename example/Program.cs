@@ -1,6 +1,6 @@
 /*
  * Plays the CAD add-in's part: points GblVal.AppPath at its own folder, loads the messages file,
- * calls a few of the library's jobs on sample input and prints what comes back.
+ * calls a few of the library's methods on sample input and prints what comes back.
  */
 using System;
 using System.IO;
